@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Level grid. Shows unlock state and earned stars, and starts the chosen level only if it is

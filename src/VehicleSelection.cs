@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Drives the vehicle picker: browsing, locks and buying, colour and body texture, sound and
