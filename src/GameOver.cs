@@ -90,13 +90,14 @@ public class GameOver : MonoBehaviour
             mAudioSource2 = gameObject.AddComponent<AudioSource>();
             mAudioSource2.clip = levelCompleteClip;
             mAudioSource2.Play();
-            // Every third level (3, 6, ... 18) offers the rating dialog while "RateUs" is 0. The
-            // background is hidden until the dialog is closed.
+            // Every third level (3, 6, ... 18) offers the rating dialog while "RateUs" is 0, and
+            // setting "RateUs" here offers it only once. The background is hidden until the dialog
+            // is closed.
             if (PlayerPrefs.GetInt("Level") % 3 == 0 && PlayerPrefs.GetInt("RateUs") == 0)
             {
                 bgonoff.SetActive(false);
                 dialog.SetActive(true);
-                PlayerPrefs.SetInt("Rateus", 1);
+                PlayerPrefs.SetInt("RateUs", 1);
             }
 
             // Level 20 is the last level, so the next button is shown only below it.

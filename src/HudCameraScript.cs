@@ -28,7 +28,7 @@ public class HudCameraScript : MonoBehaviour
     [HideInInspector]
     public bool gameOver;
     [HideInInspector]
-    public int cameraPosition;
+    public int cameraPosition = 1;
     [HideInInspector]
     public bool startPosition;
     [HideInInspector]
@@ -127,6 +127,7 @@ public class HudCameraScript : MonoBehaviour
         // that many entries.
         Loader = LoaderList[PlayerPrefs.GetInt("Vehicle") - 1];
         Loader.SetActive(true);
+        driveScript = Loader.GetComponent<DriveScript>();
 
         // The scene needs exactly one object tagged "animal". Its children are the per-level
         // animals, and level N uses child N-1.
@@ -351,14 +352,15 @@ public class HudCameraScript : MonoBehaviour
             Application.LoadLevel("Game Over");
         }
 
-        // Running out of time or lives only records the outcome. This method loads the results
-        // scene only for completion.
+        // Running out of time or lives records the outcome with no earning and loads the results
+        // scene as well.
         if (timeBarValue <= 0f)
         {
             gameOver = true;
             PlayerPrefs.SetInt("Earning", 0);
             PlayerPrefs.SetInt("Time", 0);
             PlayerPrefs.SetString("GameOver", "TimeUp");
+            Application.LoadLevel("Game Over");
         }
 
         if (lifes <= 0)
@@ -367,6 +369,7 @@ public class HudCameraScript : MonoBehaviour
             PlayerPrefs.SetInt("Earning", 0);
             PlayerPrefs.SetInt("Time", 0);
             PlayerPrefs.SetString("GameOver", "Crash");
+            Application.LoadLevel("Game Over");
         }
 
         // Earning tiers by remaining seconds: 800-900 gives 150, 700-799 gives 120, 600-699 gives
