@@ -178,7 +178,7 @@ public static class Host
         for (int i = 0; i < 20; i++)
         {
             Obj("levelButton" + i, "levelSelectionPanel");
-            Obj("lock" + i, "levelButton" + i).AddComponent<Image>();
+            Obj("lock" + i, "levelButton" + i).AddComponent<Image>().color = new Color32(255, 255, 255, 255);
             Obj("stars" + i, "levelButton" + i);
             for (int s = 0; s < 3; s++)
                 Obj("star" + i + "_" + s, "stars" + i).SetActive(false);
@@ -203,7 +203,7 @@ public static class Host
         Obj("animals").tag = "animal";
         for (int i = 0; i < 20; i++)
         {
-            Obj("spawnPoint" + i, "loaderspawnobj").transform.position = new Vector3(i * 10, 0, 0);
+            Obj("spawnPoint" + i, "loaderspawnobj").transform.position = new Vector3(10 + i * 10, 0, 0);
             Obj("parkingPoint" + i, "parkingPoint");
             Obj("animal" + i, "animals");
         }
