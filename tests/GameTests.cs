@@ -442,4 +442,60 @@ public class GameTests
         Do("key Menu");
         Assert.Equal(0, PlayerPrefs.GetInt("unityad"));
     }
+
+    [Fact]
+    public void LevelSelectionReadsTwoDigitNamesAndIgnoresHiddenButtons()
+    {
+        PlayerPrefs.SetInt("UnlockedLevel", 12);
+        Do("wait 2.1", "tap levelButton0");
+        Assert.Equal("Main Menu", Engine.sceneName);
+        Do("call NextBtnFun", "wait 1.1", "call LevelSelection.LoadLevel Level13");
+        Assert.True(Shown("lockDialog"));
+        Do("call OkButtonClick", "call LevelSelection.LoadLevel Level12");
+        Assert.Equal(12, PlayerPrefs.GetInt("Level"));
+        Assert.Equal("Level1", Engine.sceneName);
+    }
+
+    [Fact]
+    public void PurchasingTakesThePathsWithoutRewardedAds()
+    {
+        PlayerPrefs.SetInt("Purchasing", 1);
+        ToLevels();
+        Do("call unlocklevelbutton");
+        Assert.Equal(2, PlayerPrefs.GetInt("UnlockedLevel"));
+        Do("tap levelButton1", "wait 0.1", "set HudCameraScript.endPosition true", "wait 0.1", "tap restartButton", "wait 2.1");
+        Assert.Equal(2, Printed("scene Level1"));
+        Do("call skipLevelButtonClick", "call skipLevelyesButton");
+        Assert.Equal("LevelSkipped", PlayerPrefs.GetString("GameOver"));
+        Assert.Equal(0, Printed("ad rewarded") + Printed("ad load"));
+    }
+
+    [Fact]
+    public void OnlyTheHighestUnlockedLevelUnlocksTheNext()
+    {
+        PlayerPrefs.SetInt("UnlockedLevel", 3);
+        ToLevels();
+        Do("tap levelButton0", "wait 0.1", "set HudCameraScript.endPosition true", "wait 0.1");
+        Assert.Equal(3, PlayerPrefs.GetInt("UnlockedLevel"));
+    }
+
+    [Fact]
+    public void LastLevelOffersNoNextLevelAndNoSkip()
+    {
+        Play(20);
+        Assert.False(Shown("skipBtn"));
+        Do("set HudCameraScript.endPosition true", "wait 0.1");
+        Assert.True(Shown("levelComplete") && !Shown("nextButton"));
+        Do("tap nextButton", "call NextFun", "wait 2.1");
+        Assert.Equal(20, PlayerPrefs.GetInt("Level"));
+        Assert.Equal("Game Over", Engine.sceneName);
+    }
+
+    [Fact]
+    public void LevelSevenShowsItsStripWithoutAnimating()
+    {
+        Play(7);
+        Assert.Equal(0, Printed("animate Level Strip"));
+        Assert.Equal(" x 2", Text("lifesRemaining"));
+    }
 }
