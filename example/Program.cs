@@ -4,6 +4,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -64,7 +65,8 @@ public static class Host
                 var target = words[1].Split('.');
                 var script = Script(target.Length > 1 ? target[0] : null, target.Last());
                 var method = script.GetType().GetMethod(target.Last());
-                method.Invoke(script, method.GetParameters().Length == 1 ? new object[] { words.ElementAtOrDefault(2) } : null);
+                method.Invoke(script, BindingFlags.DoNotWrapExceptions, null,
+                    method.GetParameters().Length == 1 ? new object[] { words.ElementAtOrDefault(2) } : null, null);
                 break;
             case "set":
                 var field = words[1].Split('.');
@@ -80,6 +82,8 @@ public static class Host
                     Console.WriteLine("  " + o.name + (text == null ? "" : ": " + text));
                 }
                 Console.WriteLine("  prefs " + string.Join(", ", PlayerPrefs.all.Select(p => p.Key + "=" + p.Value)));
+                return;
+            case null:
                 return;
             default:
                 throw new ArgumentException("unknown command: " + line);
