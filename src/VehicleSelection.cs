@@ -520,10 +520,9 @@ public class VehicleSelection : MonoBehaviour {
 		yield return new WaitForSeconds(1);
 
         loading.SetActive(false);
-		// The vehicle is stored 1-based and the texture 0-based, so index 2 saves Vehicle 3 and
-		// texture 2.
+		// The vehicle is stored 1-based, so index 2 saves Vehicle 3. "texture" keeps the body the
+		// player picked.
 		PlayerPrefs.SetInt("Vehicle", activeObjectIdx + 1);
-		PlayerPrefs.SetInt("texture",activeObjectIdx);
 	
 		mainMenuScript.SetActive(false);
 		vehicleSelectionScript.SetActive(false);
@@ -540,7 +539,6 @@ public class VehicleSelection : MonoBehaviour {
 
         loading.SetActive(false);
         PlayerPrefs.SetInt("Vehicle", activeObjectIdx + 1);
-        PlayerPrefs.SetInt("texture", activeObjectIdx);
         AdsHandler.Instance.LoadAd();
         mainMenuScript.SetActive(false);
         vehicleSelectionScript.SetActive(false);

@@ -178,13 +178,13 @@ public class GameTests
     public void NextGoesToLevelSelectionAndBackToTheMainMenu()
     {
         PlayerPrefs.SetInt("Vehicle2", 1);
-        Do("wait 2.1", "call LeftFun", "call LeftFun", "wait 0.1", "call NextBtnFun");
+        Do("wait 2.1", "call LeftFun", "call LeftFun", "call Yellowbody", "wait 0.1", "call NextBtnFun");
         Assert.True(Shown("loading") && Shown("banner"));
         Do("wait 0.9");
         Assert.False(Shown("levelSelectionPanel"));
         Do("wait 0.2");
         Assert.Equal(2, PlayerPrefs.GetInt("Vehicle"));
-        Assert.Equal(1, PlayerPrefs.GetInt("texture"));
+        Assert.Equal(2, PlayerPrefs.GetInt("texture"));
         Assert.True(Shown("levelSelectionPanel") && !Shown("vehicleSelectionPanel") && !Shown("loading"));
         Assert.Equal(1, Printed("ad load"));
         Do("key Escape", "call BackButtonFun");
