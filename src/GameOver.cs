@@ -118,13 +118,16 @@ public class GameOver : MonoBehaviour
 
         if (PlayerPrefs.GetString("GameOver") == "LevelSkipped")
         {
-            // A skip below level 20 adds one unlocked level without checking which level is the
-            // highest, unlike completion.
+            // A skip below level 20 unlocks the next level, like completion, only when the skipped
+            // level is the highest unlocked one.
             if (PlayerPrefs.GetInt("Level") < 20)
             {
                 buttons.SetActive(false);
                 skippedLevelText.text = "You Have Skip Level No " + PlayerPrefs.GetInt("Level");
-                PlayerPrefs.SetInt("UnlockedLevel", PlayerPrefs.GetInt("UnlockedLevel") + 1);
+                if (PlayerPrefs.GetInt("UnlockedLevel") == PlayerPrefs.GetInt("Level"))
+                {
+                    PlayerPrefs.SetInt("UnlockedLevel", PlayerPrefs.GetInt("UnlockedLevel") + 1);
+                }
                 levelSkippedDialog.SetActive(true);
                 NextButtonSkip.SetActive(true);
             }
