@@ -341,9 +341,9 @@ public class VehicleSelection : MonoBehaviour {
     public void bluecolor()
     {
         
-        // The loop covers every material up to and including the active index, so materials needs
-        // more entries than activeObjectIdx.
-        for (int i = 0; i <= activeObjectIdx; i++)
+        // Only the active vehicle's material is recoloured, so materials needs more entries than
+        // activeObjectIdx.
+        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
         {
             materials[i].color = new Color32(59, 218, 224,255);
 
@@ -352,7 +352,7 @@ public class VehicleSelection : MonoBehaviour {
     public void greencolor()
     {
         
-        for (int i = 0; i <= activeObjectIdx; i++)
+        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
         {
             materials[i].color = new Color32(62, 230, 62,255);
 
@@ -361,7 +361,7 @@ public class VehicleSelection : MonoBehaviour {
     public void redcolor()
     {
         
-        for (int i = 0; i <= activeObjectIdx; i++)
+        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
         {
             materials[i].color = new Color32(194, 0, 0,255);
 
@@ -370,7 +370,7 @@ public class VehicleSelection : MonoBehaviour {
     public void whitecolor()
     {
        
-        for (int i = 0; i <= activeObjectIdx; i++)
+        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
         {
             materials[i].color = new Color32(178, 179, 180,255);
 
@@ -379,7 +379,7 @@ public class VehicleSelection : MonoBehaviour {
     public void yellowcolor()
     {
         
-        for (int i = 0; i <= activeObjectIdx; i++)
+        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
         {
             materials[i].color = new Color32(199, 174, 0, 255);
 
