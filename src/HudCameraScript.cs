@@ -276,11 +276,13 @@ public class HudCameraScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Both branches end the level as skipped. The non-purchasing one requests a rewarded ad, then
-    /// loads the results scene straight after the call.
+    /// Both branches end the level as skipped, with no earning and no time. The non-purchasing one
+    /// requests a rewarded ad, then loads the results scene straight after the call.
     /// </summary>
     public void skipLevelyesButton()
     {
+        PlayerPrefs.SetInt("Earning", 0);
+        PlayerPrefs.SetInt("Time", 0);
         if (PlayerPrefs.GetInt("Purchasing") == 1)
         {
             PlayerPrefs.SetString("GameOver", "LevelSkipped");

@@ -336,9 +336,12 @@ public class GameTests
         Assert.True(Shown("levelSkippedDialog") && Shown("NextButtonSkip") && !Shown("buttons"));
         Assert.Equal("You Have Skip Level No 1", Text("skippedLevelText"));
         Do("call MainMenuFun");
+        Complete(1);
+        Do("call MainMenuFun");
         Play(1);
         Do("call skipLevelButtonClick", "call skipLevelyesButton", "wait 0.1");
         Assert.Equal(2, PlayerPrefs.GetInt("UnlockedLevel"));
+        Assert.Equal(150, PlayerPrefs.GetInt("TotalEarning"));
     }
 
     [Fact]
