@@ -43,10 +43,9 @@ public class LevelSelection : MonoBehaviour
         // word is the star count, e.g. "1 0" gives no stars. An empty record is skipped.
         for (int k = 0; k < 20; k++)
         {
-            string[] words = null;
             string localstarpref = PlayerPrefs.GetString((k + 1).ToString());
 
-            words = localstarpref.Split(' ');
+            string[] words = localstarpref.Split(' ');
 
             if (localstarpref == "")
                 continue;
@@ -172,18 +171,18 @@ public class LevelSelection : MonoBehaviour
     public void LoadLevel(string levelName)
     {
         setLevelDefault();
-        string a;
+        string levelDigits;
 
         if (levelName.Length > 6)
         {
-            a = "" + levelName[levelName.Length - 2] + levelName[levelName.Length - 1];
+            levelDigits = "" + levelName[levelName.Length - 2] + levelName[levelName.Length - 1];
         }
         else
         {
-            a = "" + levelName[levelName.Length - 1];
+            levelDigits = "" + levelName[levelName.Length - 1];
         }
 
-        levelNum = int.Parse(a);
+        levelNum = int.Parse(levelDigits);
 
         PlayerPrefs.SetInt("Level", levelNum);
 
