@@ -343,47 +343,27 @@ public class VehicleSelection : MonoBehaviour {
         
         // Only the active vehicle's material is recoloured, so materials needs more entries than
         // activeObjectIdx.
-        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
-        {
-            materials[i].color = new Color32(59, 218, 224,255);
-
-        }
+        materials[activeObjectIdx].color = new Color32(59, 218, 224,255);
     }
     public void greencolor()
     {
         
-        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
-        {
-            materials[i].color = new Color32(62, 230, 62,255);
-
-        }
+        materials[activeObjectIdx].color = new Color32(62, 230, 62,255);
     }
     public void redcolor()
     {
         
-        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
-        {
-            materials[i].color = new Color32(194, 0, 0,255);
-
-        }
+        materials[activeObjectIdx].color = new Color32(194, 0, 0,255);
     }
     public void whitecolor()
     {
        
-        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
-        {
-            materials[i].color = new Color32(178, 179, 180,255);
-
-        }
+        materials[activeObjectIdx].color = new Color32(178, 179, 180,255);
     }
     public void yellowcolor()
     {
         
-        for (int i = activeObjectIdx; i <= activeObjectIdx; i++)
-        {
-            materials[i].color = new Color32(199, 174, 0, 255);
-
-        }
+        materials[activeObjectIdx].color = new Color32(199, 174, 0, 255);
     }
     public void Blackbody()
     {
